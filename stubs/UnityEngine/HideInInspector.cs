@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.HideInInspector: the engine cannot run here. An inspector attribute; it changes nothing at run time.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = true)]
+    public sealed class HideInInspector : Attribute
+    {
+    }
+}
