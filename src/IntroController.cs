@@ -37,8 +37,9 @@ public class IntroController : MonoBehaviour
     {
         currentIndex++;
 
-        // With three panels, the first input shows index 1, and the second input hides all panels.
-        if (currentIndex < introPanels.Length - 1)
+        // With three panels, the first input shows index 1, the second shows index 2, and the
+        // third input hides all panels.
+        if (currentIndex < introPanels.Length)
         {
             Show(currentIndex);
         }

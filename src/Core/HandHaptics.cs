@@ -111,7 +111,17 @@ namespace Core {
 			StopAllHaptics();
 		}
 
+		/// <summary>
+		/// VR controller pulse: SteamVR once the input manager knows a Vive device index, the
+		/// Oculus API otherwise.
+		/// </summary>
 		public void PlayHaptic(Handedness hand, int force, float time) {
+			if (inputManager.ViveLeftDeviceIndex != -1 || inputManager.ViveRightDeviceIndex != -1) {
+				PlayViveHaptic(hand, force, time);
+			}
+			else {
+				PlayOculusHaptic(hand, force, time);
+			}
 		}
 
 		/// <summary>

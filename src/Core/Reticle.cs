@@ -8,7 +8,6 @@
  */
 using System.Collections.Generic;
 using Core.Input;
-using Core.Player;
 using Core.RapidPrototype;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,7 +72,7 @@ namespace Core
         /// </summary>
         [HideInInspector] public List<RPC_Interactable> Interactables = new List<RPC_Interactable>();
 
-        private Player.Player player;
+        private Player player;
         private TeleportManager teleportManager;
         private PlatformManager platformManager;
         private InputManager inputManager;
@@ -115,8 +114,8 @@ namespace Core
 
             // If no player exists yet, RegisterPlayer has to be called later before the player's
             // ray is used.
-            if (player == null && Singleton<Player.Player>.Instance != null)
-                RegisterPlayer(Singleton<Player.Player>.Instance);
+            if (player == null && Singleton<Player>.Instance != null)
+                RegisterPlayer(Singleton<Player>.Instance);
 
             if (!platformManager.IsTethered)
             {
@@ -219,7 +218,7 @@ namespace Core
         /// away. The player ray is switched on only if the reticle is enabled, so ray and reticle
         /// stay in step.
         /// </summary>
-        public void RegisterPlayer(Player.Player plToRegister)
+        public void RegisterPlayer(Player plToRegister)
         {
             if (player != null) return;
             player = plToRegister;

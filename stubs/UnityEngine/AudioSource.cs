@@ -41,7 +41,9 @@ namespace UnityEngine
             Played.Add((this, clip));
         }
 
-        public void PlayOneShot(AudioClip oneShot)
+        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
+
+        public void PlayOneShot(AudioClip oneShot, float volumeScale)
         {
             if (oneShot != null)
             {

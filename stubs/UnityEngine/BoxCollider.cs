@@ -47,11 +47,12 @@ namespace UnityEngine
             Vector3 n = Vector3.zero;
             n[axis] = sign;
             normal = transform.TransformDirection(n).normalized;
-            if (near > far || far < 0f)
+            // As in Unity, a ray that starts inside the box does not meet it.
+            if (near > far || near < 0f)
             {
                 return null;
             }
-            return Mathf.Max(near, 0f);
+            return near;
         }
 
         internal override (Vector3 min, Vector3 max)? WorldBounds()

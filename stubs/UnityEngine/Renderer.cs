@@ -11,6 +11,10 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
+        public Rendering.ShadowCastingMode shadowCastingMode { get; set; } = Rendering.ShadowCastingMode.On;
+
+        public bool receiveShadows { get; set; } = true;
+
         public Material sharedMaterial
         {
             get => shared.FirstOrDefault();

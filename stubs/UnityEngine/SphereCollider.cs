@@ -26,7 +26,8 @@ namespace UnityEngine
             Vector3 m = origin - c;
             float b = Vector3.Dot(m, direction), q = Vector3.Dot(m, m) - r * r;
             normal = Vector3.zero;
-            if (q > 0f && b > 0f)
+            // As in Unity, a ray that starts inside the sphere does not meet it.
+            if (q <= 0f || b > 0f)
             {
                 return null;
             }
@@ -35,7 +36,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            float t = Mathf.Max(-b - Mathf.Sqrt(disc), 0f);
+            float t = -b - Mathf.Sqrt(disc);
             normal = (origin + direction * t - c).normalized;
             return t;
         }

@@ -82,7 +82,7 @@ namespace Core.Util{
         /// <param name="low2">Lowest value of new target range</param>
         /// <param name="high2">Highest value of new target range</param>
         /// <returns>The target number, clamped to within its new range, where the original range has been scaled by number's percentage in original range</returns>
-        public static float RemapRangeClamped(float num, float low1, float high1, float low2, float high2)
+        public static float RemapRangeClamped(this float num, float low1, float high1, float low2, float high2)
         {
             // Min and Max order the bounds so a reversed target range still clamps. With low2 200
             // and high2 100, num 15 in 0–10 remaps to 50 and is clamped up to 100.
@@ -120,7 +120,7 @@ namespace Core.Util{
         /// <param name="low2">Lowest value of new target range</param>
         /// <param name="high2">Highest value of new target range</param>
         /// <returns>The target number, clamped to within its new range, where the original range has been scaled by number's percentage in original range</returns>
-        public static int RemapRangeClamped(int num, int low1, int high1, int low2, int high2)
+        public static int RemapRangeClamped(this int num, int low1, int high1, int low2, int high2)
         {
             // Uses the int overload of Mathf.Clamp, so the result stays an integer within the
             // ordered target bounds.

@@ -1,0 +1,11 @@
+namespace Core
+{
+    /// <summary>
+    /// How a grabbed object sits in the hand.
+    /// </summary>
+    public enum GrabAttachment
+    {
+        KeepOffset,
+        AttachToHand
+    }
+}

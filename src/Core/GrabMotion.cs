@@ -1,0 +1,11 @@
+namespace Core
+{
+    /// <summary>
+    /// How a grabbed object reaches the hand.
+    /// </summary>
+    public enum GrabMotion
+    {
+        Instant,
+        Interpolate
+    }
+}
