@@ -95,6 +95,7 @@ namespace Core
         [HideInInspector]
         public RPC_Interactable FirstGrabbable;
         private Outline controllerOutline;
+        private VRControllerHighlight controllerHighlight;
         #endregion
 
         #region Initialization
@@ -122,6 +123,7 @@ namespace Core
                 handManager = Singleton<HandManager>.Instance;
 
             controllerOutline = GetComponentInChildren<Outline>();
+            controllerHighlight = GetComponentInChildren<VRControllerHighlight>();
             if (handManager)
             {
                 controllerOutline.OutlineMode = handManager.HighlightMode;
@@ -227,6 +229,7 @@ namespace Core
         public void ShowOutline()
         {
             controllerOutline.enabled = true;
+            if (controllerHighlight) controllerHighlight.ShowHighlight();
         }
 
         /// <summary>
@@ -235,6 +238,7 @@ namespace Core
         public void HideOutline()
         {
             controllerOutline.enabled = false;
+            if (controllerHighlight) controllerHighlight.HideHighlight();
         }
 
         /// <summary>

@@ -52,6 +52,8 @@ namespace UnityEngine
 
         public bool CompareTag(string other) => tag == other;
 
+        public static GameObject Find(string name) => Loop.Objects.FirstOrDefault(go => go && go.name == name && go.activeInHierarchy);
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)

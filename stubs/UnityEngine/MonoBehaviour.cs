@@ -13,6 +13,11 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + gameObject.name + "' is inactive!");
+                return null;
+            }
             var coroutine = new Coroutine(routine);
             coroutines.Add(coroutine);
             coroutine.Advance();
