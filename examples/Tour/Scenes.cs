@@ -39,7 +39,7 @@ namespace Tour
 
             GameObject environment = new GameObject("Environment");
             Box("Ground", environment.transform, new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
-            BuildTeleportAreas(environment.transform, new[] { new Vector3(0, 0, 4), new Vector3(3, 0, 3) }, new Vector3(-4, 0, 4));
+            BuildTeleportAreas(environment.transform, new[] { new Vector3(-3, 0, 3), new Vector3(3, 0, 3) }, new Vector3(0, 0, -4));
 
             MapControl map = BuildMap("MainScene");
             BuildIntro(map, false);
@@ -220,7 +220,7 @@ namespace Tour
             GameObject mesh = Child(name + "Mesh", handObject.transform);
             mesh.layer = IgnoreRaycast;
             mesh.AddComponent<MeshFilter>();
-            mesh.AddComponent<MeshRenderer>();
+            Blank(mesh);
             mesh.AddComponent<Outline>();
             var trigger = mesh.AddComponent<BoxCollider>();
             trigger.size = Vector3.one * 0.1f;
@@ -262,7 +262,7 @@ namespace Tour
         {
             GameObject marker = Child(name, parent);
             marker.layer = IgnoreRaycast;
-            marker.AddComponent<MeshRenderer>();
+            Blank(marker);
             marker.SetActive(false);
             return marker.transform;
         }
@@ -330,7 +330,7 @@ namespace Tour
             GameObject logoObject = new GameObject("LogoControl");
             var logo = logoObject.AddComponent<LogoControl>();
             logo.Logos = Child("Logo", logoObject.transform, new Vector3(0, 1.6f, 3f));
-            logo.Logos.AddComponent<MeshRenderer>();
+            Blank(logo.Logos);
             logo.LogoMat = Mat("LogoMat");
             logo.FullColor = Color.white;
             logo.EmptyColor = Color.clear;
@@ -384,7 +384,7 @@ namespace Tour
             GameObject sphereObject = new GameObject(name);
             sphereObject.transform.SetParent(parent, false);
             sphereObject.transform.position = position;
-            sphereObject.AddComponent<MeshRenderer>();
+            Blank(sphereObject);
             sphereObject.AddComponent<SphereCollider>().radius = 0.25f;
             var sphere = sphereObject.AddComponent<VideoSphere>();
             sphere.VideoName = video;
@@ -406,7 +406,7 @@ namespace Tour
             GameObject ball = new GameObject("Ball");
             ball.transform.SetParent(parent, false);
             ball.transform.position = new Vector3(0.3f, 1.1f, 0.45f);
-            ball.AddComponent<MeshRenderer>();
+            Blank(ball);
             ball.AddComponent<SphereCollider>().radius = 0.05f;
             Grab(ball.AddComponent<RPC_Pickup>(), GrabType.Distance, GrabMotion.Instant, ReleaseType.StayPut);
             ball.GetComponent<RPC_Pickup>().GrabAttachment = GrabAttachment.AttachToHand;
@@ -497,10 +497,15 @@ namespace Tour
             var box = new GameObject(name);
             box.transform.SetParent(parent, false);
             box.transform.position = position;
-            box.AddComponent<MeshRenderer>();
+            Blank(box);
             box.AddComponent<BoxCollider>().size = size;
             return box;
         }
+
+        /// <summary>
+        /// A renderer with one blank material named after its object.
+        /// </summary>
+        private static void Blank(GameObject target) => target.AddComponent<MeshRenderer>().sharedMaterial = Mat(target.name);
 
         private static Material Mat(string name) => new Material(Shader.Find("Unlit/Color")) { name = name };
 
