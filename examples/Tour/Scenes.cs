@@ -331,7 +331,7 @@ namespace Tour
             var logo = logoObject.AddComponent<LogoControl>();
             logo.Logos = Child("Logo", logoObject.transform, new Vector3(0, 1.6f, 3f));
             Blank(logo.Logos);
-            logo.LogoMat = Mat("LogoMat");
+            logo.LogoMat = logo.Logos.GetComponent<MeshRenderer>().sharedMaterial;
             logo.FullColor = Color.white;
             logo.EmptyColor = Color.clear;
 

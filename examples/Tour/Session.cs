@@ -341,7 +341,8 @@ namespace Tour
         }
 
         /// <summary>
-        /// The name of a visible watched object, with its scale while a window grows or shrinks.
+        /// The name of a visible watched object, with its alpha while it fades and its scale while a
+        /// window grows or shrinks.
         /// </summary>
         private static string Shown(string name)
         {
@@ -349,6 +350,17 @@ namespace Tour
             if (!shown)
             {
                 return null;
+            }
+            Image image = shown.GetComponent<Image>();
+            if (image && !image.enabled)
+            {
+                return null;
+            }
+            Color? colour = image ? image.color : shown.GetComponent<TextMesh>()?.color
+                ?? (name == "Logo" ? shown.GetComponent<MeshRenderer>().sharedMaterial.color : (Color?)null);
+            if (colour.HasValue && colour.Value.a < 0.99f)
+            {
+                return name + "(a=" + F(colour.Value.a) + ")";
             }
             float scale = shown.transform.localScale.x;
             return Mathf.Abs(scale - 1f) > 0.01f && (name.EndsWith("Window", StringComparison.Ordinal) || name == "MapModel")
