@@ -402,10 +402,11 @@ namespace Tour
 
         private static void BuildInteractables(Transform parent)
         {
-            // A ball taken from a short distance and thrown with the hand's motion.
+            // A ball beside the first hotspot, taken from a short distance and thrown with the hand's
+            // motion.
             GameObject ball = new GameObject("Ball");
             ball.transform.SetParent(parent, false);
-            ball.transform.position = new Vector3(0.3f, 1.1f, 0.45f);
+            ball.transform.position = new Vector3(-2.7f, 1.1f, 3.45f);
             Blank(ball);
             ball.AddComponent<SphereCollider>().radius = 0.05f;
             Grab(ball.AddComponent<RPC_Pickup>(), GrabType.Distance, GrabMotion.Instant, ReleaseType.StayPut);

@@ -74,10 +74,16 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Empties the world and the clock, as if the program had just started.
+        /// Destroys every object and empties the clock, as if the program had just started.
         /// </summary>
         public static void Reset()
         {
+            // The old world is torn down as on quitting, so its scripts let go of static events and
+            // its objects count as destroyed.
+            foreach (GameObject go in Objects.Where(g => g.transform.parent == null).ToList())
+            {
+                DestroyNow(go);
+            }
             Objects.Clear();
             toDestroy.Clear();
             Errors.Clear();
