@@ -1,7 +1,7 @@
 /*
  * Moves between scenes by fading to black, loading the named scene asynchronously and fading back
- * in once the sceneLoaded event confirms it; a restart fades out and then hands off to the
- * RestartDemo singleton. Both flows share IE_SceneCoroutine, so starting one stops the other. The
+ * in once the sceneLoaded event confirms it; a restart fades out, hands off to the RestartDemo
+ * singleton and fades back in. Both flows share IE_SceneCoroutine, so starting one stops the other. The
  * isChangingScenes and isRestarting flags drop requests made while one is running.
  */
 using System.Collections;
@@ -97,6 +97,7 @@ public class SceneChanger : Core.Singleton<SceneChanger>
 			isRestarting = false;
 			isChangingScenes = false;
 			Core.Singleton<Core.RestartDemo>.Instance.ManualRestart();
+			StartCoroutine(SceneFader.FadeViewIn(0.5f));
 		}
 	}
 

@@ -419,6 +419,12 @@ namespace Core{
             temporarilyDisableRestart = true;
             button01IsDown = false;
             button02IsDown = false;
+            // A countdown already running stops too, since its release would now be dropped.
+            if(isRestarting){
+                isRestarting = false;
+                restartParent.SetActive(false);
+                StopCoroutine(IE_CountdownCoroutine);
+            }
         }
 
         /// <summary>
