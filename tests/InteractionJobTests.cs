@@ -77,9 +77,12 @@ namespace Tests
             Assert.DoesNotContain("LeftHand", tour.Run("wait 0.1"));
             Assert.Contains("R=pointer>Lantern", tour.Run("aim 26.6 4.3", "wait 0.1"));
             Outline outline = HandManager.Instance.RightHand.GetComponentInChildren<Outline>();
+            MeshRenderer copy = HandManager.Instance.RightHand.ControllerMeshTransform.Find("HandHighlight").GetComponent<MeshRenderer>();
             Assert.True(outline.enabled);
+            Assert.True(copy.enabled);
             Assert.Contains("R=pointer ", tour.Run("aim 0 60", "wait 0.1"));
             Assert.False(outline.enabled);
+            Assert.False(copy.enabled);
 
             Assert.Contains("R=hand", tour.Run("press pad", "wait 0.1"));
             tour.Run("release pad", "remote none", "wait 0.1", "look -45 -8", "wait 0.1", "press touch", "release touch", "wait 2");

@@ -211,7 +211,7 @@ namespace Tests
             string closed = tour.Run("release touch", "wait 2");
             Assert.DoesNotContain("Controls", closed);
             Assert.DoesNotContain("RestartBar", closed);
-            Assert.Contains("scene=MainScene", closed);
+            Assert.Single(AudioSource.Played, p => p.clip.name == "IntroMusic");
             Assert.False(HandManager.Instance.HandsDisabled);
             Assert.False(TeleportManager.Instance.TeleportingDisabled);
             Assert.Empty(Loop.Errors);
