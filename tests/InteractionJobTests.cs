@@ -117,6 +117,8 @@ namespace Tests
             Transform ball = GameObject.Find("Ball").transform;
             Assert.Equal(ball, HandManager.Instance.RightHeld);
             Vector3 hand = OVRInput.GetLocalControllerPosition(OVRInput.Controller.RTrackedRemote);
+            Rigidbody bottle = GameObject.Find("Bottle").GetComponent<Rigidbody>();
+            Assert.True(bottle.isKinematic);
             for (int i = 1; i <= 10; i++)
             {
                 OVRInput.SetLocalPose(OVRInput.Controller.RTrackedRemote, hand + new Vector3(0f, 0f, 0.05f * i), Quaternion.identity);
@@ -126,6 +128,7 @@ namespace Tests
             Rigidbody body = ball.GetComponent<Rigidbody>();
             Assert.False(body.isKinematic);
             Assert.InRange(body.velocity.z, 2f, 4f);
+            Assert.False(bottle.isKinematic);
             Assert.Empty(Loop.Errors);
         }
 

@@ -415,6 +415,12 @@ namespace Tour
             ball.AddComponent<RPC_ForceFeedback>();
             ball.AddComponent<RPC_SFX>();
 
+            // A bottle beside the ball that stays still until something knocks into it.
+            var bottle = Box("Bottle", parent, new Vector3(-2.8f, 1.2f, 3.65f), Vector3.one * 0.1f).AddComponent<RPC_Physics>();
+            bottle.OverrideGlobal = true;
+            bottle.SimulateOnRelease = false;
+            bottle.SimulateOnCollision = true;
+
             // A lantern picked with the pointer; it flies to the hand, tells its story and snaps back
             // on release.
             GameObject lantern = Box("Lantern", parent, new Vector3(0.8f, 1.3f, 1.5f), Vector3.one * 0.2f);
