@@ -1,8 +1,8 @@
 /*
  * Moves between scenes by fading to black, loading the named scene asynchronously and fading back
  * in once the sceneLoaded event confirms it; a restart fades out, hands off to the RestartDemo
- * singleton and fades back in. Both flows share IE_SceneCoroutine, so starting one stops the other. The
- * isChangingScenes and isRestarting flags drop requests made while one is running.
+ * singleton and fades back in. Both flows share IE_SceneCoroutine, so starting one stops the
+ * other. The isChangingScenes and isRestarting flags drop requests made while one is running.
  */
 using System.Collections;
 using UnityEngine;

@@ -85,7 +85,9 @@ namespace Tests
             Assert.False(copy.enabled);
 
             Assert.Contains("R=hand", tour.Run("press pad", "wait 0.1"));
-            tour.Run("release pad", "remote none", "wait 0.1", "look -45 -8", "wait 0.1", "press touch", "release touch", "wait 2");
+            tour.Run("release pad", "remote none", "wait 0.1");
+            tour.Select(-45f, -8f);
+            tour.Run("wait 2");
             tour.Run("remote right", "wait 0.2");
             Assert.Contains(HandManager.Instance.RightHand.GrabbableInteractables, i => i.name == "Ball");
             string left = tour.Run("remote none", "wait 0.1", "remote left", "wait 0.2");
@@ -113,7 +115,9 @@ namespace Tests
             Assert.Null(HandManager.Instance.RightHeld);
 
             // The ball beside the first hotspot is taken from close by and thrown with the hand.
-            tour.Run("remote none", "wait 0.1", "look -45 -8", "wait 0.1", "press touch", "release touch", "wait 2", "remote right", "wait 0.2", "press trigger");
+            tour.Run("remote none", "wait 0.1");
+            tour.Select(-45f, -8f);
+            tour.Run("wait 2", "remote right", "wait 0.2", "press trigger");
             Transform ball = GameObject.Find("Ball").transform;
             Assert.Equal(ball, HandManager.Instance.RightHeld);
             Vector3 hand = OVRInput.GetLocalControllerPosition(OVRInput.Controller.RTrackedRemote);
