@@ -188,6 +188,10 @@ namespace Tests
             Assert.DoesNotContain("RestartBar", tour.Run("release pad"));
             Assert.False(HandManager.Instance.HandsDisabled);
             Assert.False(TeleportManager.Instance.TeleportingDisabled);
+
+            // A full restart with the remote, then both buttons up: the pointer finds targets again.
+            tour.Run("press pad", "wait 4", "release pad", "release trigger", "wait 0.5", "aim -32.5 8.7");
+            Assert.Contains("R=pointer>VideoSphere_Harbor", tour.Run("wait 0.3"));
             Assert.Empty(Loop.Errors);
         }
 

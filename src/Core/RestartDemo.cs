@@ -346,12 +346,12 @@ namespace Core{
                     StartCoroutine(IE_CountdownCoroutine);
                 }
             }else if(!button01IsDown && !button02IsDown){
-                // Both released: teleport and hands are enabled only when their managers report
-                // TeleportingDisabled or HandsDisabled as false.
-                if(TeleportManager.Instance != null && !TeleportManager.Instance.TeleportingDisabled ){
+                // Both released: teleport and hands are enabled again when their managers report
+                // TeleportingDisabled or HandsDisabled as true.
+                if(TeleportManager.Instance != null && TeleportManager.Instance.TeleportingDisabled ){
                     Singleton<TeleportManager>.Instance.EnableTeleport();
                 }
-                if(HandManager.Instance != null && !HandManager.Instance.HandsDisabled){
+                if(HandManager.Instance != null && HandManager.Instance.HandsDisabled){
                     Singleton<HandManager>.Instance.EnableHands();
                 }
             }else if(isRestarting){
