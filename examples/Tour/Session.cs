@@ -77,6 +77,10 @@ namespace Tour
                         }
                         break;
                     case "look":
+                        if (Camera.main == null)
+                        {
+                            return "error: no head to turn before the first frame";
+                        }
                         Camera.main.transform.localRotation = Rotation(words);
                         Step();
                         break;
