@@ -244,6 +244,11 @@ namespace Tests
             tour.Select(25.6f, 0f);
             Assert.Contains("forest.mp4", tour.Run("wait 1"));
             Assert.Contains("sky=Sky_Harbor", tour.Run("wait 11"));
+
+            // Selected with the remote's trigger, the video keeps hands and teleport off after the release.
+            tour.Run("remote right", "aim -32.5 8.7", "wait 0.1", "press trigger", "release trigger", "wait 1");
+            Assert.True(HandManager.Instance.HandsDisabled);
+            Assert.True(TeleportManager.Instance.TeleportingDisabled);
             Assert.Empty(Loop.Errors);
         }
 

@@ -346,12 +346,12 @@ namespace Core{
                     StartCoroutine(IE_CountdownCoroutine);
                 }
             }else if(!button01IsDown && !button02IsDown){
-                // Both released: teleport and hands are enabled again when their managers report
-                // TeleportingDisabled or HandsDisabled as true.
-                if(TeleportManager.Instance != null && TeleportManager.Instance.TeleportingDisabled ){
+                // Both released: teleport and hands are enabled only when their managers report
+                // TeleportingDisabled or HandsDisabled as false.
+                if(TeleportManager.Instance != null && !TeleportManager.Instance.TeleportingDisabled ){
                     Singleton<TeleportManager>.Instance.EnableTeleport();
                 }
-                if(HandManager.Instance != null && HandManager.Instance.HandsDisabled){
+                if(HandManager.Instance != null && !HandManager.Instance.HandsDisabled){
                     Singleton<HandManager>.Instance.EnableHands();
                 }
             }else if(isRestarting){
@@ -469,6 +469,12 @@ namespace Core{
             button02IsDown = false;
             isRestarting = false;
             temporarilyDisableRestart = true;
+            if(HandManager.Instance != null){
+                Singleton<HandManager>.Instance.EnableHands();
+            }
+            if(TeleportManager.Instance != null){
+                Singleton<TeleportManager>.Instance.EnableTeleport();
+            }
             t = 0.0f;
             restartParent.SetActive(false); 
             restartBarNewScale = new Vector3(0.0f, 1.0f, 1.0f);
