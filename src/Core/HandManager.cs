@@ -361,7 +361,8 @@ namespace Core
         {
             // Only the hand whose remote matches ConnectedGearVRController is activated; the other
             // hand is deactivated. Raycast permission is granted before SetLeftPointer and
-            // SetRightPointer run, because those setters ignore calls while permission is false.
+            // SetRightPointer turn a pointer on, and withdrawn after they turn one off, because
+            // those setters ignore calls while permission is false.
             if (trackedStatus)
             {
                 if (applicationManager.InputManager.ConnectedGearVRController == OVRInput.Controller.LTrackedRemote)
@@ -374,8 +375,8 @@ namespace Core
                 else
                 {
                     LeftHand.gameObject.SetActive(false);
-                    LeftHandIsAllowedToRaycast = false;
                     SetLeftPointer(false);
+                    LeftHandIsAllowedToRaycast = false;
                 }
 
                 if (applicationManager.InputManager.ConnectedGearVRController == OVRInput.Controller.RTrackedRemote)
@@ -388,19 +389,20 @@ namespace Core
                 else
                 {
                     RightHand.gameObject.SetActive(false);
-                    RightHandIsAllowedToRaycast = false;
                     SetRightPointer(false);
+                    RightHandIsAllowedToRaycast = false;
                 }
             }
             else
             {
-                // When tracking is lost, both hands are deactivated and barred from raycasting.
+                // When tracking is lost, both hands are deactivated and barred from raycasting,
+                // once their pointers are off.
+                TogglePointers(false);
+
                 LeftHand.gameObject.SetActive(false);
                 LeftHandIsAllowedToRaycast = false;
                 RightHand.gameObject.SetActive(false);
                 RightHandIsAllowedToRaycast = false;
-
-                TogglePointers(false);
             }
         }
 

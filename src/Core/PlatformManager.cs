@@ -176,9 +176,10 @@ namespace Core{
             // settings further down.
             IsOculusGo = OVRPlugin.GetSystemHeadsetType() == OVRPlugin.SystemHeadset.Oculus_Go;
 
-            // AddComponent adds an OVRManager to this GameObject on every enable; the settings are
-            // copied onto it before enabled is set.
-            ovrManager = gameObject.AddComponent<OVRManager>();
+            // The first enable adds an OVRManager to this GameObject and later enables reuse it; the
+            // settings are copied onto it before enabled is set.
+            if (ovrManager == null)
+                ovrManager = gameObject.AddComponent<OVRManager>();
 
             // The render scale is applied only inside this block, after the OVRManager is set up.
             if (ovrManager != null){
@@ -259,10 +260,11 @@ namespace Core{
                             cameraParent.localPosition = cameraOffset;
                         }
                     }else{ 
+                        // With no parent the camera itself is raised.
                         if(!IsTethered && !IsQuest){
                           InputTracking.disablePositionalTracking = true;
                           cameraOffset = new Vector3(0.0f, MobileOffset, 0.0f);
-                          cameraParent.localPosition = cameraOffset;
+                          Camera.main.transform.localPosition = cameraOffset;
                           handManager.transform.localPosition = cameraOffset;
                         }
                     }

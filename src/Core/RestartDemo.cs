@@ -274,9 +274,11 @@ namespace Core{
                     break;
             }
             
-            // Uses the same condition as the subscription in OnEnable.
+            // Uses the same condition as the subscription in OnEnable; the A press that lost
+            // tracking hooked goes with it.
             if(!platformManager.IsTethered){
                 InputManager.MobileControllerTrackingUpdated -= InputManager_MobileControllerTrackingUpdated;
+                InputManager.APress -= MobileButtonInput;
             }
         }
 
@@ -357,7 +359,7 @@ namespace Core{
             }else if(isRestarting){
                 // Exactly one button is still held during a countdown, so the countdown is
                 // cancelled and hands and teleport are restored without checking their disabled
-                // flags.
+                // flags, and the reticle too where the countdown hid it.
                 isRestarting = false;
                 if(HandManager.Instance != null){
                     Singleton<HandManager>.Instance.EnableHands();
@@ -372,6 +374,9 @@ namespace Core{
                     // at a partial width.
                     restartParent.SetActive(false);
                     StopCoroutine(IE_CountdownCoroutine);
+                }
+                if(!platformManager.IsTethered && !platformManager.IsQuest && !mobileControllerTracking){
+                    reticle.EnableReticle();
                 }
             }
         }

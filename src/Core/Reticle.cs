@@ -275,8 +275,9 @@ namespace Core
         }
 
         /// <summary>
-        /// Update does nothing while disabled, so the last interactable's highlight is removed
-        /// here.
+        /// Update does nothing while disabled, so the last interactable's and hotspot's highlights
+        /// are removed here and the hits are forgotten: a press then finds no hotspot, and the next
+        /// enabled Update highlights whatever is under the gaze again.
         /// </summary>
         public void DisableReticle()
         {
@@ -286,6 +287,11 @@ namespace Core
                 player.TogglePlayerRay(false);
             if (reticleLastHitInteractable != null)
                 RemoveInteractable(reticleLastHitInteractable);
+            if (reticleLastHitTeleportHotspot != null)
+                reticleLastHitTeleportHotspot.Highlight(false);
+            reticleHitTeleportHotspot = null;
+            reticleLastHitTeleportHotspot = null;
+            reticleHitInteractable = null;
         }
 
         public void EnableReticle()
@@ -372,8 +378,9 @@ namespace Core
                     // RemoveInteractable returns at its Contains check.
                     if (reticleHitInteractable != reticleLastHitInteractable)
                     {
-                        AddInteractable(reticleHitInteractable);
+                        // Removing first, so its default reticle gives way to the new highlight.
                         RemoveInteractable(reticleLastHitInteractable);
+                        AddInteractable(reticleHitInteractable);
                         reticleLastHitInteractable = reticleHitInteractable;
                     }
                 }

@@ -40,11 +40,13 @@ namespace Core
                         : teleportManager.HotspotMobileVisibleMaterial;
                 }
 
-                // The default alpha is captured once from the material in use here. SetAlpha
-                // scales against it, and tintColorID is only set inside this platformManager
-                // check.
+                // The default alpha is captured once from the visible material, even after an
+                // early highlight. SetAlpha scales against it, and tintColorID is only set inside
+                // this platformManager check.
                 tintColorID = Shader.PropertyToID("_TintColor");
-                tintColor = mesh.material.GetColor(tintColorID);
+                tintColor = (platformManager.IsTethered
+                    ? teleportManager.HotspotVisibleMaterial
+                    : teleportManager.HotspotMobileVisibleMaterial).GetColor(tintColorID);
                 defaultTintAlpha = tintColor.a;
             }
         }

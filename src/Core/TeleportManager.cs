@@ -55,8 +55,9 @@ namespace Core
         [SerializeField]
         private Buttons QuestTeleportButton;
         /// <summary>
-        /// OnEnable copies this field, not the other platform button fields, into
-        /// teleportButtonToUse, so it alone decides which input events are subscribed.
+        /// OnEnable copies the field of the platform it runs on into teleportButtonToUse, which
+        /// decides which input events are subscribed: Quest, a tethered Rift, another tethered
+        /// headset (Vive), else this one.
         /// </summary>
         [SerializeField]
         private Buttons MobileTeleportButton;
@@ -251,9 +252,13 @@ namespace Core
                 }
             }
             
-            // Assigned on every enable, so the mobile button decides the subscriptions on tethered
-            // platforms too.
+            // Assigned on every enable from the platform's own button field.
             teleportButtonToUse = MobileTeleportButton;
+            if (platformManager != null && platformManager.IsQuest)
+                teleportButtonToUse = QuestTeleportButton;
+            else if (platformManager != null && platformManager.IsTethered)
+                teleportButtonToUse = OVRPlugin.GetSystemHeadsetType() == OVRPlugin.SystemHeadset.None
+                    ? ViveTeleportButton : OculusTeleportButton;
 
             switch (teleportButtonToUse)
             {
@@ -737,7 +742,7 @@ namespace Core
             if (meshFadeAmount < 1)
             {
                 meshFadeAmount += Time.deltaTime / MeshFadeTime;
-                Mathf.Clamp01(meshFadeAmount);
+                meshFadeAmount = Mathf.Clamp01(meshFadeAmount);
 
                 foreach (TeleportAreaBase tpArea in teleportAreas)
                 {

@@ -24,8 +24,8 @@ namespace Core
         }
 
         /// <summary>
-        /// Skips the material swap if Highlight already ran, and records the tint's original alpha
-        /// as the ceiling for SetAlpha.
+        /// Skips the material swap if Highlight already ran, and records the visible material's
+        /// tint and alpha as the ceiling for SetAlpha.
         /// </summary>
         private void Start()
         {
@@ -35,7 +35,7 @@ namespace Core
                     mesh.material = platformManager.IsTethered ? teleportManager.ZoneVisibleMaterial : teleportManager.ZoneMobileVisibleMaterial;
 
                 tintColorID = Shader.PropertyToID("_TintColor");
-                tintColor = mesh.material.GetColor(tintColorID);
+                tintColor = (platformManager.IsTethered ? teleportManager.ZoneVisibleMaterial : teleportManager.ZoneMobileVisibleMaterial).GetColor(tintColorID);
                 defaultTintAlpha = tintColor.a;
             }
         }

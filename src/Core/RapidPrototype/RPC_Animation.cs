@@ -205,13 +205,17 @@ namespace Core.RapidPrototype
         /// Each frame t grows by deltaTime / AnimDuration. For example, AnimDuration 0.25 at 60
         /// frames per second gives a step of about 0.067, so the move takes about 15 frames.
         /// Vector3.Lerp clamps its factor, so an overshooting last step still lands on the end
-        /// position.
+        /// position. A forward run that takes over from an unfinished reverse run keeps its t and
+        /// both positions, so it carries on along the same path.
         /// </summary>
         private IEnumerator PlayBeginAnim()
         {
-            t = 0f;
-            forwardStartPosition = transform.position;
-            targetEndPosition = forwardStartPosition + (targetDirection * AnimDistance);
+            if (!BackAndForthToggle || t <= 0f)
+            {
+                t = 0f;
+                forwardStartPosition = transform.position;
+                targetEndPosition = forwardStartPosition + (targetDirection * AnimDistance);
+            }
 
 
             while (t < 1)
@@ -230,20 +234,18 @@ namespace Core.RapidPrototype
 
 
         /// <summary>
-        /// Lerps between the forward start and the position at the moment of reversing, with t
-        /// falling toward 0, so the object travels back to where the last forward run began.
+        /// Lerps along the forward run's path with t falling from wherever the forward run left it
+        /// toward 0, so the object travels back to where the last forward run began.
         /// </summary>
         private IEnumerator PlayReverseAnim()
         {
-
-            Vector3 reverseStartPosition = transform.position;
 
             while (t > 0)
             {
                 t -= Time.deltaTime / AnimDuration;
                 Mathf.Clamp01(t);
 
-                transform.position = Vector3.Lerp(forwardStartPosition, reverseStartPosition, 
+                transform.position = Vector3.Lerp(forwardStartPosition, targetEndPosition, 
                     UseAnimCurve ? AnimCurve.Evaluate(t) : t);
 
                 yield return null;

@@ -124,6 +124,16 @@ namespace Core.RapidPrototype
 				rpcManager = Singleton<RPCManager>.Instance;
 			}
 
+			if(reticle == null)
+			{
+				reticle = Singleton<Reticle>.Instance;
+			}
+
+			if(player == null)
+			{
+				player = Singleton<Player>.Instance;
+			}
+
 			// The flags are re-read even when platformManager was already set in Awake, so any
 			// change to its flags since then is picked up.
 			if(platformManager != null)

@@ -211,10 +211,9 @@ namespace Core.RapidPrototype
 				//used for menu interaction.
 				if (!IsTethered && !IsQuest)
 				{
-					// C# events keep duplicate handlers. On a VR platform that is neither tethered
-					// nor Quest, with DefaultGrabButton set to A, the switch below adds
-					// InputManager_APress a second time, so each A press runs GrabAction twice.
-					// OnDisable removes both copies.
+					// C# events keep duplicate handlers, so the Buttons.A case below adds
+					// InputManager_APress only where this did not, and each A press runs
+					// GrabAction once.
 					InputManager.APress += InputManager_APress;
 				}
 
@@ -222,7 +221,10 @@ namespace Core.RapidPrototype
 				switch (inputManager.DefaultGrabButton)
 				{
 					case Buttons.A:
-						InputManager.APress += InputManager_APress;
+						if (IsTethered || IsQuest)
+						{
+							InputManager.APress += InputManager_APress;
+						}
 						break;
 					case Buttons.B:
 						InputManager.BPress += InputManager_BPress;
@@ -340,8 +342,8 @@ namespace Core.RapidPrototype
 				//used for menu interaction.
 				if (!IsTethered && !IsQuest)
 				{
-					// Together with the Buttons.A case below, this removes both copies that
-					// OnEnable may have added for A.
+					// Removing a handler that is not subscribed does nothing, so the Buttons.A case
+					// below may remove it again.
 					InputManager.APress -= InputManager_APress;
 				}
 

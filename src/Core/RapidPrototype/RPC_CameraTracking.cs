@@ -204,8 +204,9 @@ namespace Core.RapidPrototype
                 {
                     if (faceCameraInterpolate)
                     {
-                        
-                        faceCameraFwd = Vector3.SmoothDamp(transform.forward, Vector3.Normalize(Camera.main.transform.position - transform.position), ref faceCameraVel, faceCameraInterpolationTime);
+                        // The smoothing starts from the direction written last frame, before the
+                        // flip below was applied to it.
+                        faceCameraFwd = Vector3.SmoothDamp(transform.forward * flipZForwardWeight, Vector3.Normalize(Camera.main.transform.position - transform.position), ref faceCameraVel, faceCameraInterpolationTime);
                     }
                     else
                     {

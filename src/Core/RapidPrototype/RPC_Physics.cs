@@ -242,10 +242,10 @@ namespace Core.RapidPrototype
 
             // angularVelocity is in radians per second; its length in degrees, scaled by s, gives
             // this frame's turn. For example, π rad/s and s = 0.007 give about 1.26 degrees about
-            // the spin axis.
+            // the spin axis, which is in world space.
             float angle = Mathf.Rad2Deg * angularVelocity.magnitude;
             Vector3 axis = angularVelocity.normalized;
-            transform.rotation *= Quaternion.AngleAxis(angle * s, axis); 
+            transform.rotation = Quaternion.AngleAxis(angle * s, axis) * transform.rotation; 
         }
         #endregion
     }

@@ -452,9 +452,10 @@ namespace Core.RapidPrototype
 
             if (IsInterpolating == true)
             {
-                // The exit test always compares world position with originalPosition at the
-                // tighter tolerance of 0.01, even when the blend below works in local space.
-                while (!GARTEZA_Util.NearlyEqual(transform.position, originalPosition, 0.01f))
+                // The exit test compares the position the blend below works on, local or world,
+                // at the tighter tolerance of 0.01.
+                while (!GARTEZA_Util.NearlyEqual(ReParentOnRelease ? transform.localPosition : transform.position,
+                    ReParentOnRelease ? originalLocalPosition : originalPosition, 0.01f))
                 {
                     interpTime += Time.deltaTime / SnapSpeed;
                     Mathf.Clamp01(interpTime);

@@ -81,7 +81,7 @@ namespace Core.RapidPrototype
         #region GARTEZA
         private void OnEnable()
         {
-            // With no player, audioSource stays unset; ManualPlaySFX checks for that.
+            // With no player, audioSource stays unset; PlaySFX and ManualPlaySFX check for that.
             if (player != null)
             {
                 audioSource = player.SFXAudioSource;
@@ -123,8 +123,9 @@ namespace Core.RapidPrototype
 
         public void PlaySFX(SFXInteractionType interactionType)
         {
-            // When ignoreInteractions is set, all four types are ignored.
-            if (ignoreInteractions == false)
+            // When ignoreInteractions is set, or there is no source to play on, all four types
+            // are ignored.
+            if (ignoreInteractions == false && audioSource != null)
             {
                 switch (interactionType)
                 {
