@@ -1,4 +1,5 @@
 using Core;
+using Core.Input;
 using Core.RapidPrototype;
 using Tour;
 using UnityEngine;
@@ -150,6 +151,15 @@ namespace Tests
             tour.Run("wait 0.5", "press trigger", "release trigger", "wait 0.5");
             Assert.True(Vector3.Distance(closed, drawer.position) < 0.001f);
 
+            // Selected again halfway out, it turns back from where it is; selected again on the
+            // way back, it goes out to the same end.
+            tour.Run("press trigger", "wait 0.1", "release trigger");
+            Vector3 turning = drawer.position;
+            tour.Run("press trigger");
+            Assert.True(Vector3.Distance(turning, drawer.position) < 0.04f);
+            tour.Run("wait 0.05", "release trigger", "press trigger", "wait 0.5", "release trigger");
+            Assert.Equal(0.3f, Vector3.Distance(closed, drawer.position), 3);
+
             tour.Run("aim 26.6 4.3", "wait 0.5", "press trigger", "wait 1.5");
             Assert.Contains(AudioSource.Played, p => p.clip.name == "Lantern_VO1");
             Assert.DoesNotContain(AudioSource.Played, p => p.clip.name == "Lantern_VO2");
@@ -157,6 +167,16 @@ namespace Tests
             Assert.Contains(AudioSource.Played, p => p.clip.name == "Lantern_VO2");
             tour.Run("release trigger", "wait 1", "press trigger", "wait 5");
             Assert.Single(AudioSource.Played, p => p.clip.name == "Lantern_VO1");
+
+            // With A as the grab button, a gazed tap slides the drawer out once, not out and back.
+            tour.Run("release trigger", "remote none", "wait 0.5");
+            Field.Set(InputManager.Instance, "defaultInteractionButton", Buttons.A);
+            drawer.gameObject.SetActive(false);
+            drawer.gameObject.SetActive(true);
+            Vector3 shut = drawer.position;
+            tour.Select(-28.1f, -19.4f);
+            tour.Run("wait 0.5");
+            Assert.Equal(0.3f, Vector3.Distance(shut, drawer.position), 3);
             Assert.Empty(Loop.Errors);
         }
 
