@@ -136,11 +136,22 @@ namespace Tests
             Loop.Step();
             Assert.Equal(90f, Vector3.Angle(Vector3.forward, sign.forward), 0);
 
-            sign.GetComponent<RPC_CameraTracking>().enabled = false;
+            RPC_CameraTracking tracking = sign.GetComponent<RPC_CameraTracking>();
+            tracking.enabled = false;
             Quaternion before = sign.rotation;
             camera.position = new Vector3(-3f, 1.6f, 0f);
             Loop.Step();
             Assert.Equal(before, sign.rotation);
+
+            // Smoothed and flipped, it settles with its back to the camera.
+            Field.Set(tracking, "faceCameraInterpolate", true);
+            Field.Set(tracking, "flipZForward", true);
+            tracking.enabled = true;
+            camera.position = new Vector3(3f, 2.4f, 3f);
+            Loop.Run(2f);
+            Assert.Equal(0f, Vector3.Angle(Vector3.left, sign.forward), 0);
+            Loop.Step();
+            Assert.Equal(0f, Vector3.Angle(Vector3.left, sign.forward), 0);
             Assert.Empty(Loop.Errors);
         }
     }

@@ -134,6 +134,21 @@ namespace Tests
             Assert.False(body.isKinematic);
             Assert.InRange(body.velocity.z, 2f, 4f);
             Assert.False(bottle.isKinematic);
+
+            // Put back under a parent that moved while it was held, it ends its snap-back there.
+            tour = new Session();
+            tour.Run("remote right", "wait 0.5");
+            lantern = GameObject.Find("Lantern").transform;
+            RPC_Pickup pickup = lantern.GetComponent<RPC_Pickup>();
+            pickup.ReParentOnRelease = true;
+            Transform room = lantern.parent;
+            Vector3 local = lantern.localPosition;
+            tour.Run("aim 26.6 4.3", "wait 0.1", "press trigger", "wait 1");
+            room.position += Vector3.right;
+            tour.Run("release trigger", "wait 1");
+            Assert.Equal(room, lantern.parent);
+            Assert.True(Vector3.Distance(local, lantern.localPosition) < 0.001f);
+            Assert.False(Field.Get<bool>(pickup, "IsInterpolating"));
             Assert.Empty(Loop.Errors);
         }
 

@@ -160,6 +160,13 @@ namespace Tests
             Assert.Contains("MapModel", reloaded);
             Assert.DoesNotContain("Logo", reloaded);
             Assert.True(RestartDemo.Instance.SkipIntros);
+
+            // A remote lost before the reload leaves no press to the old scene's restart.
+            tour = new Session();
+            tour.Run("remote right", "wait 0.1", "remote none");
+            tour.ToMap();
+            tour.Select(10.6f, PinPitch);
+            tour.Run("wait 4", "press touch", "wait 0.1", "release touch");
             Assert.Empty(Loop.Errors);
         }
 
