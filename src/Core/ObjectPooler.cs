@@ -64,7 +64,7 @@ namespace Core
                     if (item.ObjectToPool != null)
                     {
                         // Entries with no prefab are skipped on every pass of the loop.
-                        GameObject newItem = Instantiate(item.ObjectToPool) as GameObject;
+                        GameObject newItem = Instantiate(item.ObjectToPool);
                         // Copies start inactive, which is what makes them available to
                         // GetPooledObject.
                         newItem.SetActive(false);

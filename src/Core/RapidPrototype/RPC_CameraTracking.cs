@@ -222,7 +222,7 @@ namespace Core.RapidPrototype
 
 
                     
-                    transform.forward = faceCameraFwd * (flipZForwardWeight * 1);
+                    transform.forward = faceCameraFwd * flipZForwardWeight;
                 }
                 #endregion
 
