@@ -28,7 +28,7 @@ public static class AudioFader
 
     public static IEnumerator FadeIn(AudioSource audioSource, float FadeTime)
     {
-        float startVolume = 0.2f;
+        float fadeRate = 0.2f;
 
         audioSource.volume = 0;
         audioSource.UnPause();
@@ -37,7 +37,7 @@ public static class AudioFader
         {
             // The rate is 0.2 per FadeTime, so reaching 1 takes about five times FadeTime, e.g.
             // ten seconds for FadeTime 2.
-            audioSource.volume += startVolume * Time.deltaTime / FadeTime;
+            audioSource.volume += fadeRate * Time.deltaTime / FadeTime;
 
             yield return null;
         }

@@ -24,7 +24,7 @@ public class MapControl : MonoBehaviour {
 	/// Scaling a direction by (1, 0, 1) drops its vertical part, so the map only turns about the
 	/// vertical axis.
 	/// </summary>
-	private Vector3 zeroVect = new Vector3(1.0f, 0, 1.0f);
+	private Vector3 yZero = new Vector3(1.0f, 0, 1.0f);
 	private Core.Player player;
 	private float mapToPlayerAngle = 100.0f;
 	private Vector3 plyrFwdZero = Vector3.zero;
@@ -75,7 +75,7 @@ public class MapControl : MonoBehaviour {
 		mapTransform.localScale = Vector3.zero;
 		mapTransform.gameObject.SetActive(true);
 
-		plyrFwdZero = Vector3.Scale(player.CameraTransform.forward, zeroVect);
+		plyrFwdZero = Vector3.Scale(player.CameraTransform.forward, yZero);
 		transform.forward = plyrFwdZero;
 		transform.position = player.CameraFeet;
 
@@ -105,7 +105,7 @@ public class MapControl : MonoBehaviour {
 	{
 		if (FollowPlayer == true)
 		{
-			plyrFwdZero = Vector3.Scale(player.CameraTransform.forward, zeroVect);
+			plyrFwdZero = Vector3.Scale(player.CameraTransform.forward, yZero);
 			mapToPlayerAngle = Vector3.Angle(transform.forward, plyrFwdZero);
 
 			// The angle is remapped with bounds 30–50 and 4–2 and used as the SmoothDamp time, so
