@@ -87,7 +87,7 @@ public class SceneChanger : Core.Singleton<SceneChanger>
 
 		yield return new WaitForSeconds(0.35f);
 
-		StartCoroutine(SceneFader.FadeViewOut(0.5f));
+		StartCoroutine(SceneFader.FadeViewOut(FadeDuration));
 
 		yield return new WaitForSeconds(FadeDuration + 0.15f);
 
@@ -97,7 +97,7 @@ public class SceneChanger : Core.Singleton<SceneChanger>
 			isRestarting = false;
 			isChangingScenes = false;
 			Core.Singleton<Core.RestartDemo>.Instance.ManualRestart();
-			StartCoroutine(SceneFader.FadeViewIn(0.5f));
+			StartCoroutine(SceneFader.FadeViewIn(FadeDuration));
 		}
 	}
 
@@ -108,10 +108,10 @@ public class SceneChanger : Core.Singleton<SceneChanger>
 
 		yield return new WaitForSeconds(0.4f);
 
-		StartCoroutine(SceneFader.FadeViewOut(0.5f));
+		StartCoroutine(SceneFader.FadeViewOut(FadeDuration));
 
-		// With FadeDuration at 0.5 this waits 0.65 seconds, past the end of the 0.5 second
-		// fade-out, before loading.
+		// With FadeDuration at 0.5 this waits 0.65 seconds, past the end of the fade-out, before
+		// loading.
 		yield return new WaitForSeconds(FadeDuration + 0.15f);
 
 		SceneManager.LoadSceneAsync(sceneNameToLoad);
@@ -136,7 +136,7 @@ public class SceneChanger : Core.Singleton<SceneChanger>
 			}
 		}
 
-		StartCoroutine(SceneFader.FadeViewIn(0.5f));
+		StartCoroutine(SceneFader.FadeViewIn(FadeDuration));
 
 		isChangingScenes = false;
 	}
