@@ -10,9 +10,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The menu and media jobs, each run from the Tour start with the actions a user types.
+    /// The menu and media features, each run from the Tour start with the actions a user types.
     /// </summary>
-    public class MenuJobTests
+    public class MenuTests
     {
         // Where the map's pins and the scenes' frames are, seen from the player's start.
         private const float PinPitch = -36.4f, OuterPinPitch = -33.2f;

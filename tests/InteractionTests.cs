@@ -9,9 +9,9 @@ using XInputDotNetPure;
 namespace Tests
 {
     /// <summary>
-    /// The VR interaction jobs, each run from the Tour start with the actions a user types.
+    /// The VR interactions, each run from the Tour start with the actions a user types.
     /// </summary>
-    public class InteractionJobTests
+    public class InteractionTests
     {
         [Fact]
         public void TheReticleHighlightsWhatTheGazeMeetsAndTeleportsToAHotspot()
