@@ -43,6 +43,9 @@ namespace Tests
             return tour.Run("look " + yaw + " " + pitch, "wait 0.2", "press touch", "release touch");
         }
 
+        /// <summary>
+        /// Sets one of PlatformManager's platform flags, as another headset would.
+        /// </summary>
         public static void SetPlatform(string flag, bool value)
         {
             PlatformManager platform = Object.FindObjectOfType<PlatformManager>();

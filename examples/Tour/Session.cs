@@ -360,8 +360,20 @@ namespace Tour
             {
                 return null;
             }
-            Color? colour = image ? image.color : shown.GetComponent<TextMesh>()?.color
-                ?? (name == "Logo" ? shown.GetComponent<MeshRenderer>().sharedMaterial.color : (Color?)null);
+            TextMesh text = shown.GetComponent<TextMesh>();
+            Color? colour = null;
+            if (image)
+            {
+                colour = image.color;
+            }
+            else if (text)
+            {
+                colour = text.color;
+            }
+            else if (name == "Logo")
+            {
+                colour = shown.GetComponent<MeshRenderer>().sharedMaterial.color;
+            }
             if (colour.HasValue && colour.Value.a < 0.99f)
             {
                 return name + "(a=" + F(colour.Value.a) + ")";
